@@ -59,8 +59,8 @@ public interface ISparePartManagementDbContext:IEfCoreDbContext
     DbSet<Supplier> Suppliers { get; set; }
     DbSet<StoreBox> StoreBoxes { get; set; }
     /// <summary>
-    /// ProductStock has no custom repository registered in the module, so it is queried only
-    /// through this set.
+    /// ProductStock is queried through this set and through EfCoreProductStockRepository, which the
+    /// module registers.
     /// </summary>
     DbSet<ProductStock> ProductStocks { get; set; }
     

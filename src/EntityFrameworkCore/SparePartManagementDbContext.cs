@@ -14,7 +14,6 @@ using Jalrinix.SparePartManagement.StoreBoxes;
 using Jalrinix.SparePartManagement.StoreCheckForms;
 using Jalrinix.SparePartManagement.StoreCheckJobs;
 using Jalrinix.SparePartManagement.StoreChecks;
-using Jalrinix.SparePartManagement.StoreFormItems;
 using Jalrinix.SparePartManagement.StoreForms;
 using Jalrinix.SparePartManagement.StoreRoomAreas;
 using Jalrinix.SparePartManagement.StoreRooms;

@@ -255,7 +255,7 @@ public static class SparePartManagementDbContextModelCreatingExtensions
                 // Quantities are decimals, so fractional amounts such as 0.5 are kept up to six
                 // decimal places.
                 b.Property(x => x.Num).HasColumnName(nameof(ProductSku.Num)).HasColumnType(DefaultDecimalTypeString).IsRequired();
-                b.HasOne<Product>(x => x.Product).WithMany().HasForeignKey(x => x.ProductId).OnDelete(DeleteBehavior.NoAction);
+                b.HasOne<Product>(x => x.Product).WithMany(x => x.CurrentStocks).HasForeignKey(x => x.ProductId).OnDelete(DeleteBehavior.NoAction);
                 b.HasOne<StoreRoom>(x => x.Room).WithMany().HasForeignKey(x => x.RoomId).OnDelete(DeleteBehavior.NoAction);
                 // ShelfId is not marked required, so a SKU may exist with no area. When it is set,
                 // the area cannot be deleted while the SKU references it.

@@ -19,6 +19,7 @@ using Jalrinix.SparePartManagement.StoreCheckForms;
 using Jalrinix.SparePartManagement.StoreBoxes;
 using Jalrinix.SparePartManagement.ProductStockLocking;
 using Jalrinix.SparePartManagement.ProductCoding;
+using Jalrinix.SparePartManagement.ProductStocks;
 using Jalrinix.SparePartManagement.RoomStocks;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.EntityFrameworkCore;
@@ -82,6 +83,7 @@ public class SparePartManagementEntityFrameworkCoreModule : AbpModule
             options.AddRepository<StoreCheckFormItem, EfCoreStoreCheckFormItemRepository>();
             options.AddRepository<StoreBox, EfCoreStoreBoxRepository>();
             options.AddRepository<ProductStockLock, EfCoreProductStockLockRepository>();
+            options.AddRepository<ProductStock, EfCoreProductStockRepository>();
             options.AddRepository<ProductCode, EfCoreProductCodeRepository>();
             // The repository class name is spelled differently from the entity name, and the
             // registration must match the class as it is declared.

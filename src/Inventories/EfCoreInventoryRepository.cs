@@ -94,7 +94,7 @@ public class EfCoreInventoryRepository : EfCoreRepository<ISparePartManagementDb
         return query
             .WhereIf(!string.IsNullOrWhiteSpace(filterText), e => e.Batch.Contains(filterText) || e.OperatorName.Contains(filterText))
             .WhereIf(productId.HasValue, e => e.ProductId == productId)
-            .WhereIf(operateType.HasValue, e => e.OperateType >= operateType.Value)
+            .WhereIf(operateType.HasValue, e => e.OperateType == operateType.Value)
             .WhereIf(numMin.HasValue, e => e.Num >= numMin!.Value)
             .WhereIf(numMax.HasValue, e => e.Num <= numMax!.Value)
             .WhereIf(!string.IsNullOrWhiteSpace(batch), e => e.Batch.Contains(batch))

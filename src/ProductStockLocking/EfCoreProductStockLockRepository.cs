@@ -1,3 +1,4 @@
+using Jalrinix.SparePartManagement.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Linq;

@@ -180,8 +180,8 @@ namespace Jalrinix.SparePartManagement.Products
         }
 
         /// <summary>
-        /// Counts rows of the same query GetListWithFormsAsync pages, with no sorting, so both
-        /// agree for the same filters.
+        /// Counts rows of the same query GetListWithFormsAsync pages (the IQueryable one that
+        /// computes the in and out counts), with no sorting, so both agree for the same filters.
         /// </summary>
         public virtual async Task<long> GetCountWithFormsAsync(DateTime? begin, DateTime? end, Guid? roomId = null, Guid? roomAreaId = null, string?
             filterText =
@@ -197,7 +197,7 @@ namespace Jalrinix.SparePartManagement.Products
                ids = null,
            CancellationToken cancellationToken = default)
         {
-            var query = await GetQueryWithForms(begin, end, roomId, roomAreaId, filterText, name, specification,
+            var query = await GetListWithFormsAsync(begin, end, roomId, roomAreaId, filterText, name, specification,
             singleLimitMin, singleLimitMax,
             warrantyMin, warrantyMax, warrantyType,
             isMustReturned, isSupportScanning, productCode, supplierId, productCategoryId, productFactoryId, ids, null);
@@ -219,13 +219,13 @@ namespace Jalrinix.SparePartManagement.Products
         0, int maxResultCount = int.MaxValue, CancellationToken
         cancellationToken = default)
         {
-            var queryWithForms = await GetQueryWithForms(
+            var queryWithForms = await GetListWithFormsAsync(
              begin, end, roomId, roomAreaId, filterText, name, specification,
             singleLimitMin, singleLimitMax,
             warrantyMin, warrantyMax, warrantyType,
             isMustReturned, isSupportScanning, productCode, supplierId, productCategoryId, productFactoryId, ids, sorting);
 
-            // Paging runs on the already sorted query built in GetQueryWithForms.
+            // Paging runs on the already sorted query built by the IQueryable GetListWithFormsAsync.
             var data = await queryWithForms
               .PageBy( skipCount, maxResultCount)
               .ToListAsync();

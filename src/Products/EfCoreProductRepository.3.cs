@@ -150,6 +150,8 @@ namespace Jalrinix.SparePartManagement.Products
             // comparison.
             return await (await GetQueryableAsync())
                 .Where(x => x.ProductCategoryId.HasValue && x.ProductCategoryId.Value == categoryId)
+                .OrderBy(ProductConsts.GetDefaultSorting(false))
+                .PageBy(skipCount, maxResultCount)
                 .ToListAsync(GetCancellationToken(cancellationToken));
         }
 
@@ -167,7 +169,10 @@ namespace Jalrinix.SparePartManagement.Products
             var query = (await GetDbContextAsync()).Products
                 .Where(x => x.CurrentRoomId == roomId);
 
-            return await query.ToListAsync(GetCancellationToken(cancellationToken));
+            return await query
+                .OrderBy(string.IsNullOrWhiteSpace(sorting) ? ProductConsts.GetDefaultSorting(false) : sorting)
+                .PageBy(skipCount, maxResultCount)
+                .ToListAsync(GetCancellationToken(cancellationToken));
         }
 
         public async Task<int> GetCountInRoomAsync(Guid roomId, CancellationToken cancellationToken = default)

@@ -16,8 +16,8 @@ namespace Jalrinix.SparePartManagement.Products {
         /// </summary>
         public async Task<IQueryable<ProductWithForms>> GetListWithFormsAsync(DateTime? begin, DateTime? end,
             Guid? roomId, Guid? roomAreaId, string filterText, string name,
-            StorageSpecification? specification, decimal? singleLimitMin, decimal? singleLimitMax, int? warrantyMin,
-            int? warrantyMax, WarrantyType? warrantyType, bool? isMustReturned, bool? isSupportScanning,
+            string? specification, decimal? singleLimitMin, decimal? singleLimitMax, int? warrantyMin,
+            int? warrantyMax, WarrantyTypes? warrantyType, bool? isMustReturned, bool? isSupportScanning,
             string productCode, Guid? supplierId, Guid? productCategoryId, Guid? productFactoryId, List<Guid> ids,
             string? sorting
         ) {
@@ -37,12 +37,12 @@ namespace Jalrinix.SparePartManagement.Products {
                 .WhereIf(roomAreaId.HasValue, x => x.ShelfId == roomAreaId.Value)
                 .Join(storeDb, item => item.FormId, form => form.Id,
                     (item, form) => new { item, form })
-                .Where(h => h.form.FormType == FormTypes.PurchaseIn
-                            || h.form.FormType == FormTypes.TransferIn
-                            || h.form.FormType == FormTypes.ApprovedTransferIn
-                            || h.form.FormType == FormTypes.OtherIn
-                            || h.form.FormType == FormTypes.ReturnIn
-                            || (h.form.FormType == FormTypes.Adjust
+                .Where(h => h.form.FormType == StoreFormType.PurchaseIn
+                            || h.form.FormType == StoreFormType.TransferIn
+                            || h.form.FormType == StoreFormType.ApprovedTransferIn
+                            || h.form.FormType == StoreFormType.OtherIn
+                            || h.form.FormType == StoreFormType.ReturnIn
+                            || (h.form.FormType == StoreFormType.Adjust
                                 && h.item.NumBefore.HasValue
                                 && h.item.Num > h.item.NumBefore))
                 .GroupBy(h => h.item.ProductId, h => new { h.item.Num, h.item.ProductId })
@@ -60,10 +60,10 @@ namespace Jalrinix.SparePartManagement.Products {
                 .WhereIf(roomAreaId.HasValue, x => x.ShelfId == roomAreaId.Value)
                 .Join(storeDb, item => item.FormId, form => form.Id,
                     (item, form) => new { item, form })
-                .Where(h => h.form.FormType == FormTypes.SaleOut
-                            || h.form.FormType == FormTypes.ApplicationOut
-                            || h.form.FormType == FormTypes.TransferOut
-                            || (h.form.FormType == FormTypes.Adjust
+                .Where(h => h.form.FormType == StoreFormType.SaleOut
+                            || h.form.FormType == StoreFormType.ApplicationOut
+                            || h.form.FormType == StoreFormType.TransferOut
+                            || (h.form.FormType == StoreFormType.Adjust
                                 && h.item.NumBefore.HasValue
                                 && h.item.Num < h.item.NumBefore))
                 .GroupBy(h => h.item.ProductId, h => new { h.item.Num, h.item.ProductId })

@@ -1,17 +1,10 @@
 using Jalrinix.SparePartManagement.EntityFrameworkCore;
-using Jalrinix.SparePartManagement.MaterialApplyDetails;
 using Jalrinix.SparePartManagement.ProductCategories;
 using Jalrinix.SparePartManagement.ProductFactories;
 using Jalrinix.SparePartManagement.ProductSkus;
 using Jalrinix.SparePartManagement.Products.Models;
-using Jalrinix.SparePartManagement.Rooms;
-using Jalrinix.SparePartManagement.StockTakingOrders;
-using Jalrinix.SparePartManagement.StockTakingPlans;
-using Jalrinix.SparePartManagement.StockTakingTasks;
-using Jalrinix.SparePartManagement.StoreOuts;
 using Jalrinix.SparePartManagement.StoreRooms;
 using Jalrinix.SparePartManagement.Suppliers;
-using Jalrinix.Workflows;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -23,7 +16,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
-using Jalrinix.SparePartManagement.Stocks;
 
 namespace Jalrinix.SparePartManagement.Products;
 public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManagementDbContext, Product, Guid>, IProductRepository
@@ -31,16 +23,6 @@ public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManage
     public EfCoreProductRepository(IDbContextProvider<ISparePartManagementDbContext> dbContextProvider)
         : base(dbContextProvider)
     {
-    }
-    public override async Task<Product> InsertAsync(Product entity, bool autoSave = false, CancellationToken cancellationToken = default)
-    {
-        var ret = await base.InsertAsync(entity, autoSave, cancellationToken);
-        var dbcontext = await GetDbContextAsync();
-        return ret;
-    }
-    public override async Task<Product> UpdateAsync(Product entity, bool autoSave = false, CancellationToken cancellationToken = default)
-    {
-        return await base.UpdateAsync(entity, autoSave, cancellationToken);
     }
     public override async Task<IQueryable<Product>> WithDetailsAsync()
     {
@@ -256,38 +238,6 @@ public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManage
     }
 
 
-    public async Task<ProductWithNavigationProperties?> GetWithNavigationPropertiesAsync(Guid id, CancellationToken cancellationToken = default)
-    {
-        var dbContext = await GetDbContextAsync();
-        // Left joins, so a product whose category, factory or supplier row is missing is still
-        // returned, with that property null. Take(1) keeps each product to one row even if several
-        // rows match an id.
-        var queryable = (from product in dbContext.Products.Where(x => x.Id == id)
-                         join productCategory in dbContext.ProductCategories on product.ProductCategoryId equals productCategory.Id into productCategories
-                         from productCategory in productCategories.DefaultIfEmpty().Take(1)
-                         join productFactory in dbContext.ProductFactories on product.ProductFactoryId equals productFactory.Id into productFactories
-                         from productFactory in productFactories.DefaultIfEmpty().Take(1)
-                         join supplier in dbContext.Suppliers on product.SupplierId equals supplier.Id into suppliers
-                         from supplier in suppliers.DefaultIfEmpty().Take(1)
-                         select new ProductWithNavigationProperties
-                         {
-                             Product = product,
-                             ProductCategory = productCategory,
-                             ProductFactory = productFactory,
-                             Supplier = supplier,
-                         });
-        var ret = await queryable.FirstOrDefaultAsync();
-        // Stock is loaded in a second query only when the product exists; when no stock row comes
-        // back it stays null.
-        if (ret != null)
-        {
-            var ids = new List<Guid>() { ret.Product.Id };
-            var stocks = await QueryHelper.BuildStockQueriable(dbContext, ids).ToListAsync();
-            ret.Stock = stocks.FirstOrDefault();
-        }
-        return ret;
-    }
-
     public async Task<long> GetCountWithNavigationPropertiesAsync(
         string? filterText = null,
         string? name = null,
@@ -323,5 +273,34 @@ public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManage
                 Stock = x.Stock
             }).Distinct()
             .LongCountAsync(GetCancellationToken(cancellationToken));
+    }
+
+    /// <summary>
+    /// Products left-joined with their supplier, category, factory, stock and SKU rows: one row per
+    /// SKU, and a product without SKU once, with ProductSku null.
+    /// </summary>
+    protected virtual async Task<IQueryable<ProductWithSkuModel>> GetQueryProductWithSkusAsync()
+    {
+        var dbContext = await GetDbContextAsync();
+        return from product in dbContext.Products
+               join supplier in dbContext.Suppliers on product.SupplierId equals supplier.Id into suppliers
+               from supplier in suppliers.DefaultIfEmpty()
+               join productCategory in dbContext.ProductCategories on product.ProductCategoryId equals productCategory.Id into productCategories
+               from productCategory in productCategories.DefaultIfEmpty()
+               join productFactory in dbContext.ProductFactories on product.ProductFactoryId equals productFactory.Id into productFactories
+               from productFactory in productFactories.DefaultIfEmpty()
+               join stock in dbContext.ProductStocks on product.Id equals stock.ProductId into stocks
+               from stock in stocks.DefaultIfEmpty()
+               join productSku in dbContext.ProductSkus on product.Id equals productSku.ProductId into productSkus
+               from productSku in productSkus.DefaultIfEmpty()
+               select new ProductWithSkuModel
+               {
+                   Product = product,
+                   Supplier = supplier,
+                   ProductCategory = productCategory,
+                   ProductFactory = productFactory,
+                   Stock = stock,
+                   ProductSku = productSku
+               };
     }
 }

@@ -1,6 +1,4 @@
 using Jalrinix.SparePartManagement.EntityFrameworkCore;
-using Jalrinix.AbpFlowable.Domain.Repositories;
-using Jalrinix.AbpFlowable.EntityFrameworkCore.Extensions;
 using Jalrinix.Abp.Trees.EntityFrameworkCore;
 using Jalrinix.SparePartManagement;
 using Volo.Abp.Domain.Repositories.EntityFrameworkCore;

@@ -1,0 +1,7 @@
+namespace Jalrinix.SparePartManagement.Inventories;
+
+public enum InventoryOperate
+{
+    In,
+    Out
+}

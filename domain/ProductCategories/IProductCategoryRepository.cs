@@ -1,0 +1,8 @@
+using System;
+using Volo.Abp.Domain.Repositories;
+
+namespace Jalrinix.SparePartManagement.ProductCategories;
+
+public interface IProductCategoryRepository : IRepository<ProductCategory, Guid>
+{
+}

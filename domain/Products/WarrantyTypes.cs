@@ -1,0 +1,7 @@
+namespace Jalrinix.SparePartManagement.Products;
+
+public enum WarrantyTypes
+{
+    Month,
+    Year
+}

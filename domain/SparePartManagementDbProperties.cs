@@ -1,0 +1,10 @@
+namespace Jalrinix.SparePartManagement;
+
+public static class SparePartManagementDbProperties
+{
+    public static string DbTablePrefix { get; set; } = "SparePartManagement";
+
+    public static string? DbSchema { get; set; } = null;
+
+    public const string ConnectionStringName = "SparePartManagement";
+}

@@ -1,0 +1,7 @@
+using Volo.Abp.Modularity;
+
+namespace Jalrinix.SparePartManagement;
+
+public class SparePartManagementDomainModule : AbpModule
+{
+}

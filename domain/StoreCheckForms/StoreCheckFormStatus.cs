@@ -1,0 +1,7 @@
+namespace Jalrinix.SparePartManagement.StoreCheckForms;
+
+public enum StoreCheckFormStatus
+{
+    Checking,
+    Completed
+}

@@ -1,0 +1,7 @@
+namespace Jalrinix.SparePartManagement.StoreCheckJobs;
+
+public enum StoreCheckJobStatus
+{
+    Waiting,
+    Completed
+}

@@ -1,0 +1,13 @@
+namespace Jalrinix.SparePartManagement.StoreChecks;
+
+public enum StoreCheckPlanType
+{
+    Once,
+    Periodic
+}
+
+public enum StoreCheckPlanStatus
+{
+    Disabled,
+    Enabled
+}
