@@ -2,7 +2,7 @@ namespace Jalrinix.SparePartManagement;
 
 public static class SparePartManagementDbProperties
 {
-    public static string DbTablePrefix { get; set; } = "SparePartManagement";
+    public static string DbTablePrefix { get; set; } = "Spm";
 
     public static string? DbSchema { get; set; } = null;
 
