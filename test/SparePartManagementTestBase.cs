@@ -82,7 +82,10 @@ public abstract class SparePartManagementTestBase : IAsyncLifetime
         using var scope = ServiceProvider.CreateScope();
         var dbContext = scope.ServiceProvider.GetRequiredService<SparePartManagementDbContext>();
         var tables = dbContext.Model.GetEntityTypes().Select(e => $"\"{e.GetTableName()}\"").Distinct();
+        // Table names from the model, not values: nothing here comes from outside.
+#pragma warning disable EF1002
         await dbContext.Database.ExecuteSqlRawAsync($"TRUNCATE TABLE {string.Join(", ", tables)} CASCADE");
+#pragma warning restore EF1002
     }
 
     public Task DisposeAsync() => Task.CompletedTask;
