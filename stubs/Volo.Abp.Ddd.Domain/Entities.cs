@@ -36,10 +36,5 @@ public class EntityNotFoundException : Exception
     public EntityNotFoundException(Type entityType, object? id)
         : base($"There is no such an entity. Entity type: {entityType.FullName}, id: {id}")
     {
-        EntityType = entityType;
-        Id = id;
     }
-
-    public Type EntityType { get; }
-    public object? Id { get; }
 }

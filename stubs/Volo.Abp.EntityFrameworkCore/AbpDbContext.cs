@@ -13,7 +13,7 @@ using Volo.Abp.Timing;
 
 namespace Volo.Abp.EntityFrameworkCore;
 
-public interface IEfCoreDbContext : IDisposable
+public interface IEfCoreDbContext
 {
     DbSet<TEntity> Set<TEntity>() where TEntity : class;
 
