@@ -232,7 +232,7 @@ public class ProductTests : SparePartManagementTestBase
         Assert.Equal(new[] { "Bolt", "Nut", "Washer" }, list.Select(x => x.Product.Name));
         Assert.Equal((10m, 9m), (list[0].InStoreCount, list[0].OutStoreCount));
         Assert.Equal((null, null), (list[1].InStoreCount, list[1].OutStoreCount));
-        Assert.Equal(7m, list[2].InStoreCount);
+        Assert.Equal((7m, 0m, 7m), (list[2].InStoreCount, list[2].OutStoreCount, list[2].TotalCount));
         Assert.Equal(3, await Products.GetCountWithFormsAsync(begin, begin.AddMonths(1)));
 
         var sorted = await Products.GetListWithFormsAsync(begin, begin.AddMonths(1), sorting: "InStoreCount asc", maxResultCount: 2);

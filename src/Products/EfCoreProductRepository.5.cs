@@ -73,16 +73,18 @@ namespace Jalrinix.SparePartManagement.Products {
                         ProductId = grp.Key
                     });
 
-            // Joins each product's inbound total to its outbound total. The join starts from
-            // inbound totals, so a product with only outbound items produces no row here.
+            // Joins each product's inbound total to its outbound total; a missing outbound total
+            // counts as 0. The join starts from inbound totals, so a product with only outbound
+            // items produces no row here. Distinct (rows are one per product already) keeps these
+            // columns computed inside the subquery, so the left join below still gives null counts.
             var storeData = storeInItemsDb.GroupJoin(storeOutItemsDb, d1 => d1.ProductId, d2 => d2.ProductId,
                     (d1, d3) => new { d1, d3 })
                 .SelectMany(h => h.d3.DefaultIfEmpty(), (h, d2) => new ProductStoreData {
-                    TotalCount = h.d1.Num + d2.Num,
+                    TotalCount = h.d1.Num + ((decimal?)d2.Num ?? 0),
                     InStoreCount = h.d1.Num,
-                    OutStoreCount = d2.Num,
+                    OutStoreCount = (decimal?)d2.Num ?? 0,
                     ProductId = h.d1.ProductId
-                });
+                }).Distinct();
 
             var wrapper = GetQueryForNavigationPropertiesAsync();
             // Applies the product filters only. Room and shelf filters affect the form totals

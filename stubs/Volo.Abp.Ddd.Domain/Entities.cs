@@ -34,7 +34,7 @@ public abstract class CreationAuditedAggregateRoot<TKey> : AggregateRoot<TKey>, 
 public class EntityNotFoundException : Exception
 {
     public EntityNotFoundException(Type entityType, object? id)
-        : base($"There is no such an entity. Entity type: {entityType.FullName}, id: {id}")
+        : base($"{entityType.Name} {id} was not found.")
     {
     }
 }
