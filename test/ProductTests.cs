@@ -171,9 +171,9 @@ public class ProductTests : SparePartManagementTestBase
         Assert.Equal(4, all.Single(x => x.RoomId == seed.Room2.Id).TotalQuantity);
         Assert.Equal((0m, "Room 3"), (all.Single(x => x.RoomId == seed.Room3.Id).TotalQuantity, all.Single(x => x.RoomId == seed.Room3.Id).Room!.Name));
 
-        // Rooms outside roomIds still appear, with 0.
-        var limited = await Products.GetProductStockInRoomsAsync(seed.Bolt.Id, new[] { seed.Room2.Id });
-        Assert.Equal(new[] { 0m, 4m, 0m }, limited.OrderBy(x => x.Room!.Name).Select(x => x.TotalQuantity));
+        // Only the rooms in roomIds are listed.
+        var limited = await Products.GetProductStockInRoomsAsync(seed.Bolt.Id, new[] { seed.Room2.Id, seed.Room3.Id });
+        Assert.Equal(new[] { 4m, 0m }, limited.OrderBy(x => x.Room!.Name).Select(x => x.TotalQuantity));
     }
 
     [Fact]
@@ -230,16 +230,17 @@ public class ProductTests : SparePartManagementTestBase
 
         var list = await Products.GetListWithFormsAsync(begin, begin.AddMonths(1));
         Assert.Equal(new[] { "Bolt", "Nut", "Washer" }, list.Select(x => x.Product.Name));
-        Assert.Equal((10m, 9m), (list[0].InStoreCount, list[0].OutStoreCount));
+        // Adjust counts its change: Bolt 9 to 6 is 3 out, Washer 5 to 7 is 2 in.
+        Assert.Equal((10m, 6m), (list[0].InStoreCount, list[0].OutStoreCount));
         Assert.Equal((null, null), (list[1].InStoreCount, list[1].OutStoreCount));
-        Assert.Equal((7m, 0m, 7m), (list[2].InStoreCount, list[2].OutStoreCount, list[2].TotalCount));
+        Assert.Equal((2m, 0m, 2m), (list[2].InStoreCount, list[2].OutStoreCount, list[2].TotalCount));
         Assert.Equal(3, await Products.GetCountWithFormsAsync(begin, begin.AddMonths(1)));
 
         var sorted = await Products.GetListWithFormsAsync(begin, begin.AddMonths(1), sorting: "InStoreCount asc", maxResultCount: 2);
         Assert.Equal(new[] { "Washer", "Bolt" }, sorted.Select(x => x.Product.Name));
 
         var inRoom2 = await Products.GetListWithFormsAsync(begin, begin.AddMonths(1), roomId: seed.Room2.Id);
-        Assert.Equal(("Washer", 7m), (inRoom2.Single().Product.Name, inRoom2.Single().InStoreCount!.Value));
+        Assert.Equal(("Washer", 2m, "Room 2"), (inRoom2.Single().Product.Name, inRoom2.Single().InStoreCount!.Value, inRoom2.Single().StockWithRooms.Single().Room!.Name));
         Assert.Equal(1, await Products.GetCountWithFormsAsync(begin, begin.AddMonths(1), roomId: seed.Room2.Id));
     }
 }

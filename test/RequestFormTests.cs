@@ -93,7 +93,7 @@ public class RequestFormTests : SparePartManagementTestBase
         // CreationTime is stamped on save when the caller leaves it unset.
         await InsertForm("Today");
 
-        Assert.Equal(3, await Forms.GetCountByCreationTimeAsync(day.AddHours(14.5)));
+        Assert.Equal(2, await Forms.GetCountByCreationTimeAsync(day.AddHours(14.5)));
         Assert.Equal(1, await Forms.GetCountByCreationTimeAsync(DateTime.Now));
     }
 

@@ -58,7 +58,7 @@ public class StoreCheckTests : SparePartManagementTestBase
         Assert.Equal(past.Id, expired.Single().Id);
         Assert.Equal(("Monthly", "Main"), (expired.Single().Plan!.Name, expired.Single().Room!.Name));
         Assert.Equal(1, await repository.GetCountAsync(expired: true));
-        Assert.Equal(2, await repository.GetCountAsync(expired: false, planId: plan.Id));
+        Assert.Equal(1, await repository.GetCountAsync(expired: false, planId: plan.Id));
         Assert.Equal(1, await repository.GetCountAsync(roomId: room.Id, dateEndMax: now));
         Assert.Equal(1, await repository.GetCountAsync(status: StoreCheckJobStatus.Completed, dateBeginMin: now.AddDays(-2)));
     }

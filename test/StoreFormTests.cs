@@ -77,10 +77,10 @@ public class StoreFormTests : SparePartManagementTestBase
         Assert.Equal(1, await forms.GetCountByProductAsync(bolt.Id, null, null, roomId: room.Id));
         Assert.Equal(2, await forms.GetCountByProductAsync(nut.Id, Day.AddDays(1), Day.AddDays(2)));
 
-        // A null product matches every form, and only the snapshots that have no product.
+        // A null product matches every form, with all of its snapshots.
         var all = await forms.GetListByProductAsync(null, null, null, includeDetails: true);
         Assert.Equal(3, all.Count);
-        Assert.Null(all.Single(x => x.Form.Id == second.Id).Snapshoots.Single().ProductId);
+        Assert.Equal(3, all.Single(x => x.Form.Id == second.Id).Snapshoots.Count);
         Assert.Equal(2, all.Single(x => x.Form.Id == second.Id).Form.Items.Count);
     }
 

@@ -57,7 +57,7 @@ public class EfCoreBusinessLinkRepository : EfCoreRepository<ISparePartManagemen
         // Sorting is parsed as a dynamic LINQ string, so it must name real properties. Without
         // one, rows sort by CreationTime so paging stays stable; for example, skipCount 20 with
         // maxResultCount 10 returns rows 21 to 30.
-        return await queryable.OrderBy(sorting ?? nameof(BusinessLink.CreationTime)).PageBy(skipCount, maxResultCount).ToListAsync(GetCancellationToken(cancellationToken));
+        return await queryable.OrderBy(string.IsNullOrWhiteSpace(sorting) ? nameof(BusinessLink.CreationTime) : sorting).PageBy(skipCount, maxResultCount).ToListAsync(GetCancellationToken(cancellationToken));
     }
     
     /// <summary>

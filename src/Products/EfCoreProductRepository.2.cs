@@ -228,7 +228,7 @@ namespace Jalrinix.SparePartManagement.Products
             // Paging runs on the already sorted query built by the IQueryable GetListWithFormsAsync.
             var data = await queryWithForms
               .PageBy( skipCount, maxResultCount)
-              .ToListAsync();
+              .ToListAsync(GetCancellationToken(cancellationToken));
 
             // Stock per room is filled only when a room id is given; otherwise StockWithRooms
             // stays as the query produced it. withDetails is not read here.

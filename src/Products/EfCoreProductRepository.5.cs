@@ -31,7 +31,7 @@ namespace Jalrinix.SparePartManagement.Products {
 
             // Inbound quantities per product. Adjust forms count as inbound only when the item
             // records a previous quantity and the new quantity is higher. For an adjustment, the
-            // summed value is Num itself, not Num minus NumBefore.
+            // summed value is Num minus NumBefore.
             var storeInItemsDb = dbContext.StoreFormItems
                 .WhereIf(roomId.HasValue, x => x.RoomId == roomId.Value)
                 .WhereIf(roomAreaId.HasValue, x => x.ShelfId == roomAreaId.Value)
@@ -45,7 +45,7 @@ namespace Jalrinix.SparePartManagement.Products {
                             || (h.form.FormType == StoreFormType.Adjust
                                 && h.item.NumBefore.HasValue
                                 && h.item.Num > h.item.NumBefore))
-                .GroupBy(h => h.item.ProductId, h => new { h.item.Num, h.item.ProductId })
+                .GroupBy(h => h.item.ProductId, h => new { Num = h.form.FormType == StoreFormType.Adjust ? h.item.Num - h.item.NumBefore!.Value : h.item.Num, h.item.ProductId })
                 .Select(grp =>
                     new {
                         Num = grp.Sum(t => t.Num),
@@ -53,8 +53,8 @@ namespace Jalrinix.SparePartManagement.Products {
                     });
 
             // Outbound quantities per product, using the same room and shelf filters. An Adjust
-            // item counts as outbound only when Num is lower than a non-null NumBefore, so an
-            // unchanged adjustment counts on neither side.
+            // item counts as outbound, by NumBefore minus Num, only when Num is lower than a
+            // non-null NumBefore, so an unchanged adjustment counts on neither side.
             var storeOutItemsDb = dbContext.StoreFormItems
                 .WhereIf(roomId.HasValue, x => x.RoomId == roomId.Value)
                 .WhereIf(roomAreaId.HasValue, x => x.ShelfId == roomAreaId.Value)
@@ -66,7 +66,7 @@ namespace Jalrinix.SparePartManagement.Products {
                             || (h.form.FormType == StoreFormType.Adjust
                                 && h.item.NumBefore.HasValue
                                 && h.item.Num < h.item.NumBefore))
-                .GroupBy(h => h.item.ProductId, h => new { h.item.Num, h.item.ProductId })
+                .GroupBy(h => h.item.ProductId, h => new { Num = h.form.FormType == StoreFormType.Adjust ? h.item.NumBefore!.Value - h.item.Num : h.item.Num, h.item.ProductId })
                 .Select(grp =>
                     new {
                         Num = grp.Sum(t => t.Num),

@@ -27,7 +27,7 @@ namespace Jalrinix.SparePartManagement.Products
             var dbContext = await GetDbContextAsync();
             var dbSet = await GetDbSetAsync();
 
-            return (
+            return await (
                 from product in dbSet
                 where product.Id == id
                 select new ProductWithNavigationProperties
@@ -40,7 +40,7 @@ namespace Jalrinix.SparePartManagement.Products
                     ProductFactory = dbContext.ProductFactories.Where(c => c.Id == product.ProductFactoryId).FirstOrDefault(),
                     Stock = dbContext.ProductStocks.Where(c => c.ProductId == product.Id).FirstOrDefault()
                 }
-            ).FirstOrDefault();
+            ).FirstOrDefaultAsync(GetCancellationToken(cancellationToken));
         }
 
         public override async Task<Product> UpdateAsync(

@@ -205,7 +205,8 @@ public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManage
         }
         var skus = await ret.Include(x => x.Room).ToListAsync();
         //库房（仓库/车辆）列表
-        var stockingLists = await dbContext.StoreRooms.ToListAsync();
+        var stockingLists = await dbContext.StoreRooms
+            .WhereIf(roomIds != null && roomIds.Any(), x => roomIds!.Contains(x.Id)).ToListAsync();
         // Groups in memory after loading, so two SKU rows in one room, say 3 and 5, give one entry
         // of 8.
         var finalResults = skus
@@ -217,8 +218,8 @@ public partial class EfCoreProductRepository : EfCoreRepository<ISparePartManage
             }).ToList();
         var ignoreRooms = new List<ProductStockWithRoom>();
         // The output follows the order and membership of StoreRooms, not of the SKU rows. A SKU
-        // whose RoomId matches no storeroom is dropped, and when roomIds is given, rooms outside
-        // it still appear with 0.
+        // whose RoomId matches no storeroom is dropped, and when roomIds is given, only its rooms
+        // appear.
         foreach (var room in stockingLists)
         {
             var item = finalResults.FirstOrDefault(x => x.RoomId == room.Id);

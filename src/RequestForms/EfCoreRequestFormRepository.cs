@@ -182,13 +182,13 @@ namespace Jalrinix.SparePartManagement.RequestForms
         public async Task<int> GetCountByCreationTimeAsync(DateTime time,
             CancellationToken cancellationToken = default)
         {
-            // Counts forms created from midnight of the given day's date up to and including
+            // Counts forms created from midnight of the given day's date up to, but not including,
             // midnight of the next day. Only the date part of the time is used: for example, 2:30
-            // pm on a day gives that day at 00:00 through the next day at 00:00.
+            // pm on a day gives that day at 00:00 until the next day at 00:00.
             var date1 = time.Date;
             var date2 = time.Date.AddDays(1);
             var query2 = (await GetQueryableAsync().ConfigureAwait(false))
-                .Where(x => x.CreationTime >= date1 && x.CreationTime <= date2);
+                .Where(x => x.CreationTime >= date1 && x.CreationTime < date2);
 
             return await query2.CountAsync(GetCancellationToken(cancellationToken)).ConfigureAwait(false);
         }

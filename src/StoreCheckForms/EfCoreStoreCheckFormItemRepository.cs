@@ -81,7 +81,7 @@ namespace Jalrinix.SparePartManagement.StoreCheckForms
             // The sort string is parsed by Dynamic LINQ at runtime, and CheckTime is the default.
             // Sorting must come before PageBy so that paging is stable; the default maxResultCount
             // returns every row.
-            return await queryable.OrderBy(sorting ?? nameof(StoreCheckFormItem.CheckTime)).PageBy(skipCount, maxResultCount).ToListAsync(cancellationToken: GetCancellationToken(cancellationToken));
+            return await queryable.OrderBy(string.IsNullOrWhiteSpace(sorting) ? nameof(StoreCheckFormItem.CheckTime) : sorting).PageBy(skipCount, maxResultCount).ToListAsync(cancellationToken: GetCancellationToken(cancellationToken));
         }
 
         public async Task<List<StoreCheckFormItem>> GetChildrenAsync(Guid parentId, CancellationToken cancellationToken = default)

@@ -107,6 +107,7 @@ namespace Jalrinix.SparePartManagement.StoreCheckJobs
                     .WhereIf(dateEndMax.HasValue, e => e.DateEnd <= dateEndMax.Value)
                     .WhereIf(status.HasValue, x => x.Status == status.Value)
                     .WhereIf(expired.HasValue && expired.Value, new StoreCheckJobExpiredSpecification(now))
+                    .WhereIf(expired.HasValue && !expired.Value, e => e.DateEnd >= now)
                     ;
         }
     }

@@ -112,14 +112,13 @@ public class EfCoreStoreFormRepository : EfCoreRepository<ISparePartManagementDb
         var dbContext = await GetDbContextAsync();
         query = GetQueryableByProduct(productId, begin, end, roomId, query, includeDetails);
 
-        var storeForms = await query.OrderBy(sorting ?? nameof(StoreForm.CreationTime)).PageBy(skipCount, maxResultCount).ToListAsync();
+        var storeForms = await query.OrderBy(string.IsNullOrWhiteSpace(sorting) ? nameof(StoreForm.CreationTime) : sorting).PageBy(skipCount, maxResultCount).ToListAsync();
         // One snapshot query runs per form on the page, so a page of 20 forms costs 21 queries in
         // all.
         foreach (var form in storeForms)
         {
-            // With a null productId the filter matches only snapshots whose ProductId is null,
-            // even though the form query itself is then not narrowed by product.
-            var snapshoots = await dbContext.StoreFormProductSnapshoots.Where(x => x.FormId == form.Id && x.ProductId == productId).ToListAsync();
+            // With a null productId neither the forms nor their snapshots are narrowed by product.
+            var snapshoots = await dbContext.StoreFormProductSnapshoots.Where(x => x.FormId == form.Id && (productId == null || x.ProductId == productId)).ToListAsync();
             result.Add(new StoreFormWithProductSnapshoot()
             {
                 Form = form,
